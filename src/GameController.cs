@@ -193,6 +193,7 @@ public class GameController : MonoBehaviour {
 		loadMainMenuAfterAd ();
 	}
 	public void ShowRewardedVideoOnRevive () {
+		watchAdPopup.SetActive (false);
 		ShowOptions options = new ShowOptions();
 		options.resultCallback = HandleShowResult;
 		Advertisement.Show ("rewardedVideo",options);
