@@ -19,9 +19,7 @@ public static class Example {
 			Console.WriteLine (Do (line) ? Screen () : commands);
 		}
 	}
-	/// <summary>
-	/// Drops the old scene and builds the new one, its fields filled before Awake.
-	/// </summary>
+	// Drops the old scene and builds the new one, its fields filled before Awake.
 	public static GameController Build () {
 		Engine.Clear ();
 		Advertisement.video = null;
@@ -76,9 +74,7 @@ public static class Example {
 		obj.SetActive (active);
 		return obj;
 	}
-	/// <summary>
-	/// Carries out one typed command and lets one frame pass; false, changing nothing, for an unknown one.
-	/// </summary>
+	// Carries out one typed command and lets one frame pass; false, changing nothing, for an unknown one.
 	public static bool Do (string line) {
 		string [] words = line.Split (' ', StringSplitOptions.RemoveEmptyEntries);
 		string arg = words.Length > 1 ? words [1] : "";
@@ -108,9 +104,7 @@ public static class Example {
 		Engine.Step ();
 		return true;
 	}
-	/// <summary>
-	/// Every active object depth first, a Text with its value, a hurdle or marker with its z; then the music.
-	/// </summary>
+	// Every active object depth first, a Text with its value, a hurdle or marker with its z; then the music.
 	static string Screen () {
 		string screen = string.Concat (Engine.objects.Where (o => o.transform.parent == null).Select (o => Show (o.transform)));
 		AudioSource music = gc.GetComponent<AudioSource> ();

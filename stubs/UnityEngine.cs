@@ -1,6 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine, UnityEngine.UI, UnityEngine.SocialPlatforms): the members
-// that the scripts call, on a plain scene whose frames Engine.Step runs. It draws and plays nothing:
-// what a person would see or hear goes out through Debug.Log.
+// Stand-in for the Unity engine (UnityEngine, its UI and SocialPlatforms): what the scripts call, on a
+// plain scene whose frames Engine.Step runs; what a person would see or hear goes to Debug.Log.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -10,14 +9,12 @@ using System.Reflection;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine {
-	/// <summary>
-	/// The scene and its frames, the editor's and the player loop's part.
-	/// </summary>
+	// The scene and its frames: the editor's and the player loop's part.
 	public static class Engine {
 		public static readonly List<GameObject> objects = new List<GameObject> ();
 		static readonly List<IEnumerator> routines = new List<IEnumerator> ();
-		static readonly List<(MonoBehaviour b, string name, float at)> invokes = new List<(MonoBehaviour, string, float)> ();
-		static float now;
+		internal static readonly List<(MonoBehaviour b, string name, float at)> invokes = new List<(MonoBehaviour, string, float)> ();
+		internal static float now;
 
 		public static void Clear () {
 			objects.Clear ();
@@ -25,9 +22,6 @@ namespace UnityEngine {
 			invokes.Clear ();
 			now = 0;
 		}
-		/// <summary>
-		/// One frame: wake, Start, Update, coroutines, then the Invokes that are due.
-		/// </summary>
 		public static void Step () {
 			now += Time.deltaTime;
 			foreach (MonoBehaviour b in Active ()) {
@@ -53,12 +47,6 @@ namespace UnityEngine {
 		internal static void Run (IEnumerator routine) {
 			if (routine.MoveNext ()) routines.Add (routine);
 		}
-		internal static void Invoke (MonoBehaviour b, string name, float time) {
-			invokes.Add ((b, name, now + time));
-		}
-		internal static void CancelInvoke (MonoBehaviour b) {
-			invokes.RemoveAll (i => i.b == b);
-		}
 	}
 
 	public class GameObject {
@@ -82,7 +70,7 @@ namespace UnityEngine {
 		}
 		static void Wake (Transform t) {
 			if (!t.gameObject.activeSelf) return;
-			foreach (MonoBehaviour b in t.gameObject.components.OfType<MonoBehaviour> ().ToList ()) b.Wake ();
+			foreach (MonoBehaviour b in t.gameObject.components.OfType<MonoBehaviour> ()) b.Wake ();
 			for (int i = 0; i < t.childCount; i++) Wake (t.GetChild (i));
 		}
 		public T GetComponent<T> () {
@@ -97,7 +85,7 @@ namespace UnityEngine {
 			return Engine.objects.FirstOrDefault (o => o.name == name && o.activeInHierarchy);
 		}
 		public void SendMessage (string methodName) {
-			if (components.OfType<MonoBehaviour> ().ToList ().Count (b => b.Call (methodName)) == 0) {
+			if (components.OfType<MonoBehaviour> ().Count (b => b.Call (methodName)) == 0) {
 				Debug.LogError ("SendMessage " + methodName + " has no receiver!");
 			}
 		}
@@ -125,19 +113,17 @@ namespace UnityEngine {
 			}
 			Call ("OnEnable");
 		}
-		/// <summary>
-		/// Calls the named method, private too, and tells whether there is one.
-		/// </summary>
+		// Calls the named method, private too, and tells whether there is one.
 		internal bool Call (string methodName) {
 			MethodInfo m = GetType ().GetMethod (methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			m?.Invoke (this, BindingFlags.DoNotWrapExceptions, null, null, null);
 			return m != null;
 		}
 		public void Invoke (string methodName, float time) {
-			Engine.Invoke (this, methodName, time);
+			Engine.invokes.Add ((this, methodName, Engine.now + time));
 		}
 		public void CancelInvoke () {
-			Engine.CancelInvoke (this);
+			Engine.invokes.RemoveAll (i => i.b == this);
 		}
 		public void StartCoroutine (IEnumerator routine) {
 			Engine.Run (routine);
@@ -216,42 +202,31 @@ namespace UnityEngine {
 	public static class Random {
 		static readonly System.Random random = new System.Random ();
 
-		/// <summary>
-		/// Leaves out max.
-		/// </summary>
 		public static int Range (int min, int max) {
 			return random.Next (min, max);
 		}
-		/// <summary>
-		/// Takes max in.
-		/// </summary>
 		public static float Range (float min, float max) {
 			return min + (max - min) * random.Next (1001) / 1000.0f;
 		}
 	}
 
-	/// <summary>
-	/// Kept in PlayerPrefs.txt in the working directory, written at each change.
-	/// </summary>
+	// Kept in PlayerPrefs.txt in the working directory.
 	public static class PlayerPrefs {
 		const string file = "PlayerPrefs.txt";
-		static Dictionary<string, int> prefs;
 
 		public static int GetInt (string key, int defaultValue) {
-			Load ();
-			return prefs.TryGetValue (key, out int value) ? value : defaultValue;
+			return Load ().TryGetValue (key, out int value) ? value : defaultValue;
 		}
 		public static void SetInt (string key, int value) {
-			Load ();
+			Dictionary<string, int> prefs = Load ();
 			prefs [key] = value;
 			File.WriteAllLines (file, prefs.Select (p => p.Key + "=" + p.Value));
 		}
 		public static void DeleteAll () {
-			prefs = new Dictionary<string, int> ();
 			File.Delete (file);
 		}
-		static void Load () {
-			prefs ??= File.Exists (file) ? File.ReadAllLines (file).Select (l => l.Split ('=')).ToDictionary (p => p [0], p => int.Parse (p [1])) : new Dictionary<string, int> ();
+		static Dictionary<string, int> Load () {
+			return File.Exists (file) ? File.ReadAllLines (file).Select (l => l.Split ('=')).ToDictionary (p => p [0], p => int.Parse (p [1])) : new Dictionary<string, int> ();
 		}
 	}
 
@@ -313,9 +288,7 @@ namespace UnityEngine {
 		}
 	}
 
-	/// <summary>
-	/// The sign-in service: signed out until the example signs in; every report succeeds.
-	/// </summary>
+	// Signed out until the example signs in; every report succeeds.
 	public static class Social {
 		public static readonly LocalUser localUser = new LocalUser ();
 
