@@ -87,7 +87,7 @@ public static class Example {
 			for (int i = 1; i < seconds * 60; i++) Engine.Step ();
 			break;
 		case "video":
-			if (!Enum.TryParse (arg, true, out ShowResult result)) return false;
+			if (!Enum.TryParse (arg, true, out ShowResult result) || !Enum.IsDefined (result)) return false;
 			Advertisement.video = result;
 			break;
 		case "watch": gc.ShowRewardedVideoOnRevive (); break;
