@@ -115,7 +115,7 @@ public class GameController : MonoBehaviour {
 		Globals.gameSpeed = 0.0f;
 		Globals.maxSpeed = 0.0f;
 		Globals.minSpeed = 0.0f;
-		Globals.isGameOver = false;
+		Globals.isGameOver = true;
 		Globals.internalRotSpeed = 0.0f;
 		StartCoroutine (decreaseMusicVolume ());
 		// The delay lets the hit particles play before the pool is cleared.
