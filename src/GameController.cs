@@ -241,15 +241,15 @@ public class GameController : MonoBehaviour {
 			// Each milestone fires only at its exact score, and only if the user is signed in
 			// then.
 			if (currentScore == 10) { //Win Achivement a beat
-				Social.ReportProgress("ACHIEVEMENT_ID_SCORE_10", (double)100, (bool success) => { });
+				Social.ReportProgress("ACHIEVEMENT_ID_SCORE_10", 100, (bool success) => { });
 			} else if (currentScore == 20) { //Win Achivement a beat
-				Social.ReportProgress("ACHIEVEMENT_ID_SCORE_20", (double)100, (bool success) => { });
+				Social.ReportProgress("ACHIEVEMENT_ID_SCORE_20", 100, (bool success) => { });
 			} else if (currentScore == 30) { //Win Achivement a beat
-				Social.ReportProgress("ACHIEVEMENT_ID_SCORE_30", (double)100, (bool success) => { });
+				Social.ReportProgress("ACHIEVEMENT_ID_SCORE_30", 100, (bool success) => { });
 			} else if (currentScore == 40) { //Win Achivement a beat
-				Social.ReportProgress("ACHIEVEMENT_ID_SCORE_40", (double)100, (bool success) => { });
+				Social.ReportProgress("ACHIEVEMENT_ID_SCORE_40", 100, (bool success) => { });
 			} else if (currentScore == 50) { //Win Achivement a beat
-				Social.ReportProgress("ACHIEVEMENT_ID_SCORE_50", (double)100, (bool success) => { });
+				Social.ReportProgress("ACHIEVEMENT_ID_SCORE_50", 100, (bool success) => { });
 			}
 		}
 	}
