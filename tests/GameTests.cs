@@ -7,12 +7,12 @@ using Xunit;
 
 [assembly: CollectionBehavior (DisableTestParallelization = true)]
 
-// A test a job of JOBS.md, then the rules they rest on, each on a fresh scene from the example.
-public class JobTests {
+// A test for each thing the game does, then the rules they rest on, each on a fresh scene from the example.
+public class GameTests {
 	GameController gc;
 	readonly StringWriter log = new StringWriter ();
 
-	public JobTests () {
+	public GameTests () {
 		PlayerPrefs.DeleteAll ();
 		Console.SetOut (log);
 		Open ();
